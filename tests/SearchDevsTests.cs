@@ -53,6 +53,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NetworkNodeNameWithCommaIsFoundByModel()
+		{
+			SetNetworkDevices(true, "Office, 2F\tMX-100");
+
+			Assert.Equal("MX-100", SearchNetworkDevice.GetNetworkConnectedDeviceName(new List<string> { "MX-100" }));
+		}
+
+		[Fact]
+		public void NetworkLinesWithoutModelFieldGiveNull()
+		{
+			SetNetworkDevices(true);
+			WriteTemp("DEVCONNECTSNMP_DEVICES", "1\t192.0.2.10\t00:11:22:33:44:55\t\tOffice");
+
+			Assert.Null(SearchNetworkDevice.EnumrateNetworkDevice());
+		}
+
+		[Fact]
 		public void UsbMatchReturnsProductIdOfUsbDevicesOnly()
 		{
 			WriteTemp("SETUPAPI_DEVICES", @"HID\VID_1234&PID_0099\B2", @"USB\VID_1234&PID_0042\A1B2C3");

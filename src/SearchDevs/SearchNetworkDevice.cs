@@ -106,19 +106,18 @@ namespace SearchDevs
                             if (!string.IsNullOrEmpty(targetStrLine))
                             {
                                 // Each line looks like "a","b",...; e.g. the model name is the
-                                // sixth comma-separated field, index 5. Quoted fields that contain
-                                // commas would shift the index.
+                                // sixth field, index 5. Splitting on "," between the quoted fields
+                                // keeps commas inside a field from shifting the index.
                                 targetStrLine = targetStrLine.TrimEnd(';');
-                                var targetStrLineSplittedArray = targetStrLine.Split(',');
+                                var targetStrLineSplittedArray = targetStrLine.Split(new[] { "\",\"" }, StringSplitOptions.None);
                                 try
                                 {
-                                    // The list is created before indexing, so a file with only
-                                    // short lines yields an empty list rather than null.
+                                    string modelName = RemoveDoubleQuote(targetStrLineSplittedArray[DevConnectSNMPData.FORMAT_MODELNAME]);
                                     if (ret == null)
                                     {
                                         ret = new List<string>();
                                     }
-                                    ret.Add(RemoveDoubleQuote(targetStrLineSplittedArray[DevConnectSNMPData.FORMAT_MODELNAME]));
+                                    ret.Add(modelName);
                                 }
                                 catch (IndexOutOfRangeException) { }
                             }
