@@ -1,7 +1,7 @@
 /* Stand-in for the Windows device API (setupapi.dll) that SearchDevs.SetupDiCommon imports.
    The connected devices are the lines of the file named by SETUPAPI_DEVICES, one device
    instance ID a line. A device set is an array of devnode numbers, its count first; a devnode
-   number is one more than the index of its ID in ids. */
+   number is one more than the index of its ID in ids, and stays valid after the set is destroyed. */
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -58,6 +58,12 @@ int SetupDiEnumDeviceInfo(void *deviceInfoSet, unsigned int memberIndex, SP_DEVI
 		return 0;
 	}
 	deviceInfoData->DevInst = set[memberIndex + 1];
+	return 1;
+}
+
+int SetupDiDestroyDeviceInfoList(void *deviceInfoSet)
+{
+	free(deviceInfoSet);
 	return 1;
 }
 

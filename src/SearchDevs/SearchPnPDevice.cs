@@ -71,6 +71,7 @@ namespace SearchDevs
                     }
                     ret.Add(deviceInfoData.DevInst);
                 }
+                SetupDiCommon.SetupDiDestroyDeviceInfoList(handleDeviceInfoSetUsb);
             }
 
 

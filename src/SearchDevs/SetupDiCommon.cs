@@ -33,6 +33,9 @@ namespace SearchDevs
 		[DllImport("setupapi.dll", SetLastError = true)]
 		public static extern bool SetupDiEnumDeviceInfo(IntPtr DeviceInfoSet, uint MemberIndex, ref SP_DEVINFO_DATA DeviceInfoData);
 
+		[DllImport("setupapi.dll", SetLastError = true)]
+		public static extern bool SetupDiDestroyDeviceInfoList(IntPtr DeviceInfoSet);
+
 		[DllImport("setupapi.dll", CharSet = CharSet.Auto)]
 		private static extern int CM_Get_Device_ID(uint dnDevInst, StringBuilder Buffer, int BufferLen, int ulFlags);
 
