@@ -1,7 +1,6 @@
 using System.IO;
 using System.Diagnostics;
 using System.Threading;
-using SetupCommonLib;
 using ElviVo;
 
 namespace Software
@@ -23,8 +22,8 @@ namespace Software
 
 			// Extraction folder is the archive path without its extension, e.g. C:\tmp\pkg.zip
 			// gives C:\tmp\pkg.
-			string extractFolderPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(filePath),
-					System.IO.Path.GetFileNameWithoutExtension(filePath));
+			string extractFolderPath = Path.Combine(Path.GetDirectoryName(filePath),
+					Path.GetFileNameWithoutExtension(filePath));
 			
 			if (Directory.Exists(extractFolderPath))
 			{
@@ -32,7 +31,7 @@ namespace Software
 				// to be missing.
 				SetupCommonLib.FileAccess.DeleteFile(filePath);
 
-				string executableFilePath = System.IO.Path.Combine(extractFolderPath, executableFileName);
+				string executableFilePath = Path.Combine(extractFolderPath, executableFileName);
 				if (File.Exists(executableFilePath))
 				{
 					Process p = null;
